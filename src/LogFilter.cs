@@ -1,0 +1,69 @@
+using System;
+using System.Xml;
+
+namespace DaltaNix.AccessAnalyzer {
+    /// <summary>
+    /// Starts as an empty array rather than null, so saving a collection with no sub-filters writes
+    /// nothing and does not throw.
+    /// </summary>
+    public abstract class LogFilterCollection : LogFilter {
+        public LogFilter[] subFilter = new LogFilter[0];
+
+        public LogFilterCollection() { }
+
+        public LogFilterCollection(LogFilter[] subFilter) {
+            this.subFilter = subFilter;
+        }
+
+        protected override void SaveImpl(XmlWriter writer) {
+            foreach (var filter in subFilter) {
+                filter.Save(writer);
+            }
+        }
+
+        /// <summary>
+        /// An empty element yields zero sub-filters. Otherwise it reads until EndFilter reports the
+        /// closing tag. Only elements named "filter", in any letter case, become sub-filters, and
+        /// they keep their document order.
+        /// </summary>
+        protected override void LoadImpl(XmlReader reader) {
+            var subFilters = new System.Collections.Generic.LinkedList<LogFilter>();
+            if (!reader.IsEmptyElement) {
+                while (reader.Read()) {
+                    if (EndFilter(reader)) {
+                        break;
+                    }
+                    if (reader.NodeType == XmlNodeType.Element && reader.LocalName.ToLower() == "filter") {
+                        subFilters.AddLast(Create(reader));
+                    }
+                }
+            }
+            subFilter = new LogFilter[subFilters.Count];
+            subFilters.CopyTo(subFilter, 0);
+        }
+    }
+
+    public class LogFilterSendSize : LogFilterNumber {
+        public LogFilterSendSize() { }
+        public LogFilterSendSize(long min, long max) : base(min, max) { }
+        public override bool Match(Log l) { return Match(l.SendSize); }
+        public override ELogFilter FilterType() { return ELogFilter.SendSize; }
+        public override string ToString() { return ToString("時間"); }
+        /// <summary>
+        /// Each unit keeps about three significant digits. For example, 1023 gives "1023B", 1536
+        /// gives "1.50KB", 51200 gives "50.0KB" and 5242880 gives "5.00MB".
+        /// </summary>
+        protected override string ToString(long value) {
+            if (value == 0) return "0B";
+            if (value < 1024L) return value + "B";
+            if (value < 10240L) return String.Format("{0:0.00}KB", (double)value / 1024.0);
+            if (value < 102400L) return String.Format("{0:00.0}KB", (double)value / 1024.0);
+            if (value < 1048576L) return String.Format("{0:000}KB", (double)value / 1024.0);
+            if (value < 10485760L) return String.Format("{0:0.00}MB", (double)value / 1024.0 / 1024.0);
+            if (value < 104857600L) return String.Format("{0:00.0}MB", (double)value / 1024.0 / 1024.0);
+            if (value < 1073741824L) return String.Format("{0:000}MB", (double)value / 1024.0 / 1024.0);
+            // Values of 1 GiB and above always stay in GB, with no larger unit.
+            return String.Format("{0:0.00}GB", (double)value / 1024.0 / 1024.0 / 1024.0);
+        }
+    }
+}
