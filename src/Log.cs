@@ -31,4 +31,8 @@ namespace DaltaNix.AccessAnalyzer {
         Nor
     }
     public delegate void UpdateFunc(Log[] logs);
+
+    public class Log {
+        public long SendSize;
+    }
 }

@@ -2,6 +2,55 @@ using System;
 using System.Xml;
 
 namespace DaltaNix.AccessAnalyzer {
+    public abstract class LogFilter {
+        public abstract bool Match(Log l);
+        public abstract ELogFilter FilterType();
+        protected abstract void SaveImpl(XmlWriter writer);
+        protected abstract void LoadImpl(XmlReader reader);
+
+        public void Save(XmlWriter writer) {
+            writer.WriteStartElement("filter");
+            writer.WriteAttributeString("type", FilterType().ToString());
+            SaveImpl(writer);
+            writer.WriteEndElement();
+        }
+
+        public static LogFilter Create(XmlReader reader) {
+            var filter = (LogFilter)Activator.CreateInstance(Type.GetType(typeof(LogFilter).FullName + reader.GetAttribute("type")));
+            filter.LoadImpl(reader);
+            return filter;
+        }
+
+        protected static bool EndFilter(XmlReader reader) {
+            return reader.NodeType == XmlNodeType.EndElement && reader.LocalName.ToLower() == "filter";
+        }
+    }
+
+    public abstract class LogFilterNumber : LogFilter {
+        public long min, max;
+
+        public LogFilterNumber() { }
+
+        public LogFilterNumber(long min, long max) {
+            this.min = min;
+            this.max = max;
+        }
+
+        protected bool Match(long value) { return min <= value && value <= max; }
+        protected string ToString(string name) { return name + ": " + ToString(min) + " - " + ToString(max); }
+        protected virtual string ToString(long value) { return value.ToString(); }
+
+        protected override void SaveImpl(XmlWriter writer) {
+            writer.WriteAttributeString("min", min.ToString());
+            writer.WriteAttributeString("max", max.ToString());
+        }
+
+        protected override void LoadImpl(XmlReader reader) {
+            min = long.Parse(reader.GetAttribute("min"));
+            max = long.Parse(reader.GetAttribute("max"));
+        }
+    }
+
     /// <summary>
     /// Starts as an empty array rather than null, so saving a collection with no sub-filters writes
     /// nothing and does not throw.
