@@ -92,6 +92,34 @@ namespace DaltaNix.AccessAnalyzer {
         }
     }
 
+    public class LogFilterAnd : LogFilterCollection {
+        public LogFilterAnd() { }
+        public LogFilterAnd(LogFilter[] subFilter) : base(subFilter) { }
+        public override bool Match(Log l) { return Array.TrueForAll(subFilter, filter => filter.Match(l)); }
+        public override ELogFilter FilterType() { return ELogFilter.And; }
+    }
+
+    public class LogFilterOr : LogFilterCollection {
+        public LogFilterOr() { }
+        public LogFilterOr(LogFilter[] subFilter) : base(subFilter) { }
+        public override bool Match(Log l) { return Array.Exists(subFilter, filter => filter.Match(l)); }
+        public override ELogFilter FilterType() { return ELogFilter.Or; }
+    }
+
+    public class LogFilterNand : LogFilterAnd {
+        public LogFilterNand() { }
+        public LogFilterNand(LogFilter[] subFilter) : base(subFilter) { }
+        public override bool Match(Log l) { return !base.Match(l); }
+        public override ELogFilter FilterType() { return ELogFilter.Nand; }
+    }
+
+    public class LogFilterNor : LogFilterOr {
+        public LogFilterNor() { }
+        public LogFilterNor(LogFilter[] subFilter) : base(subFilter) { }
+        public override bool Match(Log l) { return !base.Match(l); }
+        public override ELogFilter FilterType() { return ELogFilter.Nor; }
+    }
+
     public class LogFilterSendSize : LogFilterNumber {
         public LogFilterSendSize() { }
         public LogFilterSendSize(long min, long max) : base(min, max) { }
