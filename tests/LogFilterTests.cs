@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Xml;
 using DaltaNix.AccessAnalyzer;
@@ -22,14 +23,29 @@ public class LogFilterTests {
     }
 
     [Fact]
-    public void SaveThenCreateGivesTheSameFilter() {
-        var text = new StringWriter();
-        using (var writer = XmlWriter.Create(text)) {
-            new LogFilterSendSize(1536, 51200).Save(writer);
-        }
-        var reader = XmlReader.Create(new StringReader(text.ToString()));
+    public void CollectionsCombineTheirSubFilters() {
+        LogFilter[] both = { new LogFilterSendSize(100, 200), new LogFilterSendSize(150, 300) };
+        LogFilter[] filters = { new LogFilterAnd(both), new LogFilterOr(both), new LogFilterNand(both), new LogFilterNor(both) };
+        Assert.Equal(new[] { true, true, false, false }, Array.ConvertAll(filters, f => f.Match(new Log { SendSize = 170 })));
+        Assert.Equal(new[] { false, true, true, false }, Array.ConvertAll(filters, f => f.Match(new Log { SendSize = 120 })));
+        Assert.Equal(new[] { false, false, true, true }, Array.ConvertAll(filters, f => f.Match(new Log { SendSize = 400 })));
+    }
+
+    [Fact]
+    public void TreeLoadsAndSavesInOrder() {
+        var reader = XmlReader.Create(new StringReader("<Filter type='Or'><FILTER type='And'><filter type='SendSize' min='3' max='4' /></FILTER>"
+            + "<note /><filter type='Nand' /><filter type='SendSize' min='1' max='2' /></Filter>"));
         reader.MoveToContent();
-        var loaded = Assert.IsType<LogFilterSendSize>(LogFilter.Create(reader));
-        Assert.Equal("時間: 1.50KB - 50.0KB", loaded.ToString());
+        var or = Assert.IsType<LogFilterOr>(LogFilter.Create(reader));
+        Assert.Collection(or.subFilter,
+            f => Assert.IsType<LogFilterSendSize>(Assert.Single(Assert.IsType<LogFilterAnd>(f).subFilter)),
+            f => Assert.Empty(Assert.IsType<LogFilterNand>(f).subFilter),
+            f => Assert.IsType<LogFilterSendSize>(f));
+        var text = new StringWriter();
+        using (var writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true })) {
+            or.Save(writer);
+        }
+        Assert.Equal("<filter type=\"Or\"><filter type=\"And\"><filter type=\"SendSize\" min=\"3\" max=\"4\" /></filter>"
+            + "<filter type=\"Nand\" /><filter type=\"SendSize\" min=\"1\" max=\"2\" /></filter>", text.ToString());
     }
 }
