@@ -125,7 +125,7 @@ namespace DaltaNix.AccessAnalyzer {
         public LogFilterSendSize(long min, long max) : base(min, max) { }
         public override bool Match(Log l) { return Match(l.SendSize); }
         public override ELogFilter FilterType() { return ELogFilter.SendSize; }
-        public override string ToString() { return ToString("時間"); }
+        public override string ToString() { return ToString("送信サイズ"); }
         /// <summary>
         /// Each unit keeps about three significant digits. For example, 1023 gives "1023B", 1536
         /// gives "1.50KB", 51200 gives "50.0KB" and 5242880 gives "5.00MB".

@@ -16,10 +16,10 @@ public class LogFilterTests {
 
     [Fact]
     public void ToStringScalesEachBound() {
-        Assert.Equal("時間: 0B - 1023B", new LogFilterSendSize(0, 1023).ToString());
-        Assert.Equal("時間: 1.50KB - 50.0KB", new LogFilterSendSize(1536, 51200).ToString());
-        Assert.Equal("時間: 500KB - 5.00MB", new LogFilterSendSize(512000, 5242880).ToString());
-        Assert.Equal("時間: 50.0MB - 2048.00GB", new LogFilterSendSize(52428800, 2199023255552).ToString());
+        Assert.Equal("送信サイズ: 0B - 1023B", new LogFilterSendSize(0, 1023).ToString());
+        Assert.Equal("送信サイズ: 1.50KB - 50.0KB", new LogFilterSendSize(1536, 51200).ToString());
+        Assert.Equal("送信サイズ: 500KB - 5.00MB", new LogFilterSendSize(512000, 5242880).ToString());
+        Assert.Equal("送信サイズ: 50.0MB - 2048.00GB", new LogFilterSendSize(52428800, 2199023255552).ToString());
     }
 
     [Fact]
