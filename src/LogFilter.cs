@@ -133,14 +133,14 @@ namespace DaltaNix.AccessAnalyzer {
         protected override string ToString(long value) {
             if (value == 0) return "0B";
             if (value < 1024L) return value + "B";
-            if (value < 10240L) return String.Format("{0:0.00}KB", (double)value / 1024.0);
-            if (value < 102400L) return String.Format("{0:00.0}KB", (double)value / 1024.0);
-            if (value < 1048576L) return String.Format("{0:000}KB", (double)value / 1024.0);
-            if (value < 10485760L) return String.Format("{0:0.00}MB", (double)value / 1024.0 / 1024.0);
-            if (value < 104857600L) return String.Format("{0:00.0}MB", (double)value / 1024.0 / 1024.0);
-            if (value < 1073741824L) return String.Format("{0:000}MB", (double)value / 1024.0 / 1024.0);
+            if (value < 10240L) return String.Format("{0:0.00}KB", value / 1024.0);
+            if (value < 102400L) return String.Format("{0:00.0}KB", value / 1024.0);
+            if (value < 1048576L) return String.Format("{0:000}KB", value / 1024.0);
+            if (value < 10485760L) return String.Format("{0:0.00}MB", value / 1024.0 / 1024.0);
+            if (value < 104857600L) return String.Format("{0:00.0}MB", value / 1024.0 / 1024.0);
+            if (value < 1073741824L) return String.Format("{0:000}MB", value / 1024.0 / 1024.0);
             // Values of 1 GiB and above always stay in GB, with no larger unit.
-            return String.Format("{0:0.00}GB", (double)value / 1024.0 / 1024.0 / 1024.0);
+            return String.Format("{0:0.00}GB", value / 1024.0 / 1024.0 / 1024.0);
         }
     }
 }
